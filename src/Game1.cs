@@ -231,9 +231,8 @@ namespace Compton
                 if (!lastkey.IsKeyDown(Keys.Down) && (estadoagora.IsKeyDown(Keys.LeftControl) || estadoagora.IsKeyDown(Keys.RightControl)) && nfotons > 1)
                 {
                     nfotons--;
-                    // Deactivates the old top slot. After the decrement, nfotons - 1 is the new
-                    // last index, so the slot one above it stays active.
-                    F[nfotons-1].ativo = false; // Só desativa, não necessita apaga-lo
+                    // Deactivates the old top slot, which after the decrement is F[nfotons].
+                    F[nfotons].ativo = false; // Só desativa, não necessita apaga-lo
                 }
                 else if (!estadoagora.IsKeyDown(Keys.LeftControl))
                     foreach (var c in F)
