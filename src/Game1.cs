@@ -356,8 +356,8 @@ namespace Compton
                                 // Scattering happens only when half the photon energy lifts the
                                 // electron above zero. With Ef = 100, any electron with EL above
                                 // -50 qualifies. Ef halves on each hit, so repeated hits do so
-                                // less and less. This test does not check F[c].ativo.
-                                if (atirafoton && F[c].xy.X >= a.E[b].xy.X - a.E[b].fig.Width / 2 && F[c].xy.X <= a.E[b].xy.X + a.E[b].fig.Width / 2 && F[c].xy.Y >= a.E[b].xy.Y - a.E[b].fig.Height / 2 && F[c].xy.Y <= a.E[b].xy.Y + a.E[b].fig.Height / 2 && a.E[b].EL + 0.5 * F[c].Ef > 0)
+                                // less and less. Only active photons scatter.
+                                if (atirafoton && F[c].ativo && F[c].xy.X >= a.E[b].xy.X - a.E[b].fig.Width / 2 && F[c].xy.X <= a.E[b].xy.X + a.E[b].fig.Width / 2 && F[c].xy.Y >= a.E[b].xy.Y - a.E[b].fig.Height / 2 && F[c].xy.Y <= a.E[b].xy.Y + a.E[b].fig.Height / 2 && a.E[b].EL + 0.5 * F[c].Ef > 0)
                                 {
                                     F[c].rot += Convert.ToSingle(aleat.Next(-10, 10) * Math.PI / 40); // Espalhamento do fóton
                                     // The photon is pushed off the electron sprite so the same
