@@ -393,9 +393,9 @@ namespace Compton
                                 eletron desce = a.E[a.Z - a.carga];
                                 a.E[b] = desce;
                                 a.E[b].R = sobe.R;
-                                // The descending electron takes the radius of the slot it fills.
-                                // Its EL is set from the shell of Z, not the shell of the slot.
-                                a.E[b].EL = -15 + 2 * (a.Z < 2 ? 1 : (a.Z < 10 ? 2 : (a.Z < 28 ? 3 : (a.Z < 60 ? 4 : (a.Z < 92 ? 5 : (a.Z < 110 ? 6 : 7))))));
+                                // The descending electron takes the radius and the shell energy of
+                                // the slot it fills.
+                                a.E[b].EL = -15 + 2 * (b < 2 ? 1 : (b < 10 ? 2 : (b < 28 ? 3 : (b < 60 ? 4 : (b < 92 ? 5 : (b < 110 ? 6 : 7))))));
                                 a.E[a.Z - a.carga] = sobe;
                                 // Emission angle in [-π/2, -0.4π) radians, so decay photons head
                                 // up-right.
@@ -481,9 +481,8 @@ namespace Compton
                                                         eletron desce = a.E[b];
                                                         x.E[camadanova] = a.E[b];
                                                         x.E[camadanova].R = sobe.R;
-                                                        // Here the shell is taken from the slot index,
-                                                        // unlike in the decay swap, where it is taken from
-                                                        // Z.
+                                                        // Here the shell is taken from the slot index, as
+                                                        // in the decay swap.
                                                         x.E[camadanova].EL = -15 + 2 * (camadanova < 2 ? 1 : camadanova < 10 ? 2 : camadanova < 28 ? 3 : camadanova < 60 ? 4 : camadanova < 92 ? 5 : camadanova < 110 ? 6 : 7);
                                                         /// Captura eletron e eletron exibe os fótons de decaimento
                                                         x.E[camadanova].ligado = true;
