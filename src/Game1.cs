@@ -66,9 +66,9 @@ namespace Compton
             vel = 1;
             // Valence read off the row of the periodic table: inside each row the count restarts
             // at the noble gas before it, and within the transition and inner-transition blocks it
-            // is held at 2. Example: z = 6 gives 6 - 2 = 4; z = 26 falls in 21..29 and gives 2; z
+            // is held at 2. Example: z = 6 gives 6 - 2 = 4; z = 26 falls in 21..30 and gives 2; z
             // = 31 gives 31 - 30 = 1.
-            valencia = (z < 3 ? z : (z < 11 ? z - 2 : (z < 19 ? z - 10 : (z < 21 ? z - 18 : (z < 37 ? z < 30 ? 2 : z - 30 : (z < 39 ? z - 36 : (z < 55 ? z < 49 ? 2 : z - 48 : (z < 57 ? z - 54 : (z < 87 ? z < 81 ? 2 : z - 80 : (z < 89 ? z - 86 : (z < 113 ? 2 : z - 112)))))))))));
+            valencia = (z < 3 ? z : (z < 11 ? z - 2 : (z < 19 ? z - 10 : (z < 21 ? z - 18 : (z < 37 ? z < 31 ? 2 : z - 30 : (z < 39 ? z - 36 : (z < 55 ? z < 49 ? 2 : z - 48 : (z < 57 ? z - 54 : (z < 87 ? z < 81 ? 2 : z - 80 : (z < 89 ? z - 86 : (z < 113 ? 2 : z - 112)))))))))));
             // Atom count is the number of partners needed to complete the octet plus the central
             // atom. z = 6 gives 8 - 4 + 1 = 5 atoms; z = 1 gives 2, and z = 2 gives 0 + 1 = 1.
             // This count must stay at or below 10, the length of A.
