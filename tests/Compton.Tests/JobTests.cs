@@ -144,10 +144,7 @@ namespace Compton.Tests
         public void PhotonOverAnElectronFreesItAndIonisesItsAtom()
         {
             using var s = new Sim();
-            s.Still();
-            var target = s.A[0].E[5];
-            s.Aim(target.xy);
-            s.Click();
+            var target = s.Ionise();
 
             Assert.False(target.ligado);
             Assert.Equal(-11 + 50, target.EL);
@@ -161,10 +158,7 @@ namespace Compton.Tests
         public void FreedElectronFliesAtASpeedSetByItsEnergy()
         {
             using var s = new Sim();
-            s.Still();
-            var target = s.A[0].E[5];
-            s.Aim(target.xy);
-            s.Click();
+            var target = s.Ionise();
             var from = target.xy;
             s.Set("vel", 1f);
             s.Frame();

@@ -131,21 +131,11 @@ namespace Compton.Tests
             Assert.Equal(1, s.Get<int>("foton_elet"));
         }
 
-        /// <summary>Frees electron 5 of the central atom with a photon and stops the clock.</summary>
-        static eletron Ionise(Sim s)
-        {
-            s.Still();
-            var free = s.A[0].E[5];
-            s.Aim(free.xy);
-            s.Click();
-            return free;
-        }
-
         [Fact]
         public void FreeElectronRicochetsOffAnotherShellThenIsCapturedByThatIon()
         {
             using var s = new Sim();
-            var free = Ionise(s);
+            var free = s.Ionise();
             var hit = s.A[1].E[0];
             free.xy = hit.xy;
             s.Frame();
@@ -167,7 +157,7 @@ namespace Compton.Tests
         public void SlowFreeElectronBackOverItsAtomIsRecaptured()
         {
             using var s = new Sim();
-            var free = Ionise(s);
+            var free = s.Ionise();
             free.EL = 2;
             free.xy = s.A[0].xy;
             s.Frame();
@@ -180,7 +170,7 @@ namespace Compton.Tests
         public void FreeElectronFreezesAtTheEdgesAndThePanelAndClimbsTheScreen()
         {
             using var s = new Sim();
-            var free = Ionise(s);
+            var free = s.Ionise();
             foreach (var at in new[] { new Vector2(150, 240), new Vector2(300, 475), new Vector2(300, 5) })
             {
                 free.EL = 39;

@@ -76,6 +76,16 @@ namespace Compton.Tests
             Frame();
         }
 
+        /// <summary>Frees electron 5 of the central atom with a photon, the clock stopped.</summary>
+        public eletron Ionise()
+        {
+            Still();
+            var free = A[0].E[5];
+            Aim(free.xy);
+            Click();
+            return free;
+        }
+
         public void Click()
         {
             Xdotool("mousedown 1");
