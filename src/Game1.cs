@@ -468,7 +468,7 @@ namespace Compton
                                             }
 
                                         /// Absorção em outros átomos
-                                        if (a.E[b].EL <= -x.EL && x.carga > 0 && (a.E[b].xy.X < (x.xy.X + x.fig.Width / 2 + 10 * (x.Z < 2 ? 1 : x.Z < 10 ? 2 : x.Z < 28 ? 3 : x.Z < 60 ? 4 : x.Z < 92 ? 5 : x.Z < 110 ? 6 : 7)) && a.E[b].xy.Y < (x.xy.Y + x.fig.Height / 2 + 10 * (x.Z < 2 ? 1 : x.Z < 10 ? 2 : x.Z < 28 ? 3 : x.Z < 60 ? 4 : x.Z < 92 ? 5 : x.Z < 110 ? 6 : 7))))
+                                        if (a.E[b].EL <= -x.EL && x.carga > 0 && (Math.Abs(a.E[b].xy.X - x.xy.X) < (x.fig.Width / 2 + 10 * (x.Z < 2 ? 1 : x.Z < 10 ? 2 : x.Z < 28 ? 3 : x.Z < 60 ? 4 : x.Z < 92 ? 5 : x.Z < 110 ? 6 : 7)) && Math.Abs(a.E[b].xy.Y - x.xy.Y) < (x.fig.Height / 2 + 10 * (x.Z < 2 ? 1 : x.Z < 10 ? 2 : x.Z < 28 ? 3 : x.Z < 60 ? 4 : x.Z < 92 ? 5 : x.Z < 110 ? 6 : 7))))
                                                     if (a.E[b].dono != x.id && !a.E[b].ligado)  // Essa é a condição necessária para captura OU INCLUSÃO dependendo do eletron ser ou não do átomo
                                                     {
                                                         // Permuta entre eletrons

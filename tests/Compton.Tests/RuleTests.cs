@@ -159,6 +159,11 @@ namespace Compton.Tests
             using var s = new Sim();
             var free = s.Ionise();
             free.EL = 2;
+            free.xy = new Vector2(300, 100);  // far up-left of every atom
+            s.Frame();
+            Assert.False(free.ligado);
+            Assert.Equal(1, s.A[0].carga);
+
             free.xy = s.A[0].xy;
             s.Frame();
             Assert.True(free.ligado);
