@@ -129,6 +129,7 @@ namespace Compton
             }
 
             base.Initialize();
+            spriteBatch.Dispose();  // the one LoadContent just made
             spriteBatch = new SpriteBatch(GraphicsDevice);
         }
 
@@ -139,6 +140,7 @@ namespace Compton
         protected override void LoadContent()
         {
             // Create a new SpriteBatch, which can be used to draw textures.
+            spriteBatch?.Dispose();
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
             foreach (var a in A)
