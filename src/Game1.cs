@@ -16,7 +16,7 @@ namespace Compton
     {
         int z = 6;
         float vel;
-        int n, valencia;
+        int natomos, valencia;
         System.Random aleat = new Random();
         KeyboardState estadoagora;
         MouseState mouseagora;
@@ -72,8 +72,8 @@ namespace Compton
             // Atom count is the number of partners needed to complete the octet plus the central
             // atom. z = 6 gives 8 - 4 + 1 = 5 atoms; z = 1 gives 2, and z = 2 gives 0 + 1 = 1.
             // This count must stay at or below 10, the length of A.
-            n = (z < 3 ? (z == 1 ? 1 : 0) : 8 - valencia) + 1;
-            // "n" determina o número de átomos com valência correspondente inicialmente
+            natomos = (z < 3 ? (z == 1 ? 1 : 0) : 8 - valencia) + 1;
+            // "natomos" determina o número de átomos com valência correspondente inicialmente
             // Códigos usados pela Wikipédia para determinar a valência
 
             for (int a = 0; a < F.Length; a++)
@@ -92,7 +92,7 @@ namespace Compton
             anteparo_xy = new Vector2(.9f * graphics.PreferredBackBufferWidth, 0);
             anteparo_esp = 80;
 
-            for (int c = 0; c < n; c++)
+            for (int c = 0; c < natomos; c++)
             {
                 A[c] = new atomo { id = c, dist = 100, Z = z };
                 // Per-atom binding threshold of -2.2 times the shell count of Z. Z = 6 is below
@@ -100,9 +100,9 @@ namespace Compton
                 // between ricochet and capture.
                 A[c].EL = -2.2f * (A[c].Z < 2 ? 1 : (A[c].Z < 10 ? 2 : (A[c].Z < 28 ? 3 : (A[c].Z < 60 ? 4 : (A[c].Z < 92 ? 5 : (A[c].Z < 110 ? 6 : 7))))));
                 // Atom 0 sits at the centre, and the others sit on a circle of radius dist around
-                // it, spaced 2π/(n-1) apart. When n is 1 only c == 0 runs, so the division by n -
-                // 1 = 0 is never reached.
-                A[c].xy = (c == 0 ? new Vector2(.6f * graphics.PreferredBackBufferWidth, graphics.PreferredBackBufferHeight / 2) : new Vector2(.6f * graphics.PreferredBackBufferWidth + A[c].dist * Convert.ToSingle(Math.Sin(c * 2 * Math.PI / (n - 1))), graphics.PreferredBackBufferHeight / 2 + A[c].dist * Convert.ToSingle(Math.Cos(c * 2 * Math.PI / (n - 1)))));
+                // it, spaced 2π/(natomos-1) apart. When natomos is 1 only c == 0 runs, so the
+                // division by natomos - 1 = 0 is never reached.
+                A[c].xy = (c == 0 ? new Vector2(.6f * graphics.PreferredBackBufferWidth, graphics.PreferredBackBufferHeight / 2) : new Vector2(.6f * graphics.PreferredBackBufferWidth + A[c].dist * Convert.ToSingle(Math.Sin(c * 2 * Math.PI / (natomos - 1))), graphics.PreferredBackBufferHeight / 2 + A[c].dist * Convert.ToSingle(Math.Cos(c * 2 * Math.PI / (natomos - 1)))));
                 // One electron per proton. This assumes atomo.E holds at least Z entries, with Z
                 // running up to 118.
                 for (int a = 0; a < A[c].Z; a++)
@@ -201,7 +201,7 @@ namespace Compton
             {
                 A = new atomo[10];
                 // Initialize reads only z, so a reset keeps the current element. A is emptied
-                // first so that no atoms from the previous count are left behind when n shrinks.
+                // first so that no atoms from the previous count are left behind when natomos shrinks.
                 this.Initialize();  // É o reset geral porém sem mudar Z
             }
 
