@@ -119,7 +119,7 @@ namespace Compton
                         fotrot = 0,
                         ang = 0,
                         xy = new Vector2(graphics.PreferredBackBufferWidth / 2, graphics.PreferredBackBufferHeight / 2),
-                        teta = 0 + Convert.ToSingle(aleat.Next(-31415, 31415)) / 10000f,
+                        teta = 0 + aleat.Next(-31415, 31415) / 10000f,
                         n = camada,
                         R = 25 + 10 * camada,
                         EL = -15 + 2 * camada,
@@ -246,7 +246,7 @@ namespace Compton
             /// Adicionando mais fótons
             if (estadoagora.IsKeyDown(Keys.Up) && !atirafoton)
             {
-                if (!lastkey.IsKeyDown(Keys.Up) && (estadoagora.IsKeyDown(Keys.LeftControl) || estadoagora.IsKeyDown(Keys.RightControl)) && nfotons < 10)
+                if (!lastkey.IsKeyDown(Keys.Up) && (estadoagora.IsKeyDown(Keys.LeftControl) || estadoagora.IsKeyDown(Keys.RightControl)) && nfotons < F.Length)
                 {
                     nfotons++;
                     // After the increment, nfotons - 1 is the slot being added, which keeps slots
@@ -480,7 +480,6 @@ namespace Compton
                                                         // electron that was in that slot is handed back into
                                                         // a's array.
                                                         eletron sobe = x.E[camadanova];
-                                                        eletron desce = a.E[b];
                                                         x.E[camadanova] = a.E[b];
                                                         x.E[camadanova].R = sobe.R;
                                                         // Here the shell is taken from the slot index, as
