@@ -18,7 +18,7 @@ namespace Compton
         public float v;
         public float teta;
         public float R;//raio do eletron na orbita
-        public int n;//quantidade de eletrons na orbita
+        public int n;//camada da orbita do eletron
         public Texture2D traj;
         public Texture2D fotdecai;
         public Vector2 fotdecaixy;
@@ -41,7 +41,7 @@ namespace Compton
             this.fotdecaixy = new Vector2();
             this.v = 0;
             this.teta = 0;
-            // n resets to 1 rather than 0, so a cleared electron still counts as one in its orbit.
+            // n resets to 1 rather than 0, the innermost shell.
             n = 1;
             R = 0;
         }
