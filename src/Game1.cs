@@ -201,7 +201,8 @@ namespace Compton
             {
                 A = new atomo[10];
                 // Initialize reads only z, so a reset keeps the current element. A is emptied
-                // first so that no atoms from the previous count are left behind when natomos shrinks.
+                // first so that no atoms from the previous count are left behind when natomos
+                // shrinks.
                 this.Initialize();  // É o reset geral porém sem mudar Z
             }
 
